@@ -1,0 +1,9 @@
+using Microsoft.AspNetCore.Components;
+
+namespace DalviVik.Components
+{
+    public partial class LeftMenu
+    {
+        
+    }
+}
