@@ -58,61 +58,19 @@ namespace DalviVik.Pages
         string _testDocument = string.Empty,
                _userPrivateKey = string.Empty,
                _hash = string.Empty,
-               _bravelinApiToken = string.Empty,
+               _exatoApiToken = string.Empty,
                _identityValidationApiCompleteUri = string.Empty,
                _identityValidationResponse = new IdentityValidationResponse().ToString(),
                _firstPublicKey = string.Empty,
                _belvaViaValidationStatus = string.Empty,
                _belvaViaValidationStatusJsonResponse = new BelvaViaValidationStatusResponse().ToString();
 
-        string _externalIdForList = string.Empty;
-        List<string> _listExternalIds = new List<string>();
-        string _listValidationStatusUrl = string.Empty;
-
-        /// <summary>
-        /// Working inputs and results for the URL generation, status, hash check and force-status
-        /// examples. The response strings are seeded with empty-object JSON, like the fields above.
-        /// </summary>
-        string _publicKey = string.Empty, _cpf = string.Empty, _externalId = string.Empty, _createdByUserExternalId = string.Empty, _reasonForRule = string.Empty, _documentForceStatusUrl = string.Empty,
-        _redirectUrl = string.Empty, _gerarUrlApiCompleteUri = string.Empty, _gerarUrlApiResponse = new GerarUrlApiResponse().ToString(), _checkHash = string.Empty, _checkExternalId = string.Empty, _checkPublicKey = string.Empty, _id = string.Empty, _checkStatus = string.Empty, _validationEntityStatusCompleteUrl = string.Empty, _validationEntityStatusResponse = new BelvaViaValidationStatusResponse().ToString(), _apiToken = string.Empty;
-
-        string _filterId = string.Empty;
-        /// <summary>
-        /// Page size for the listing example; it starts at 1 so the first request asks for a single
-        /// record.
-        /// </summary>
-        int _filterTake = 1;
-        string _filterCpf = string.Empty;
-        string _filterName = string.Empty;
-        string _listValidationsCompleteUri = string.Empty;
-        string _listValidationsResponse = new ListValidationsResponse().ToString();
-        string _listValidationsStatusResponse = new ListValidationsStatusResponse().ToString();
-        string _filterOrganizationExternalId = string.Empty;
-        string _validationDetailsCompleteUri = string.Empty;
-        string _validationDetailsResponse = new ValidationDetailsResponse().ToString();
-
-        string _updateValidationStatusCompleteUri = string.Empty;
-
-        string _updateValidationStatusCompleteUriDeprecated = string.Empty;
-        string _updateValidationStatusResponse = new UpdateValidationStatusResponse().ToString();
-
-        string _updateValidationStatusResponseDeprecated = new UpdateValidationStatusResponse().ToString();
-
-        string _documentForceStatusResponse = new DocumentForceStatusResponse().ToString();
-
-        /// <summary>
-        /// The status update example starts with APROVACAO_MANUAL already selected.
-        /// </summary>
-        string _newStatus = "APROVACAO_MANUAL", _updateId = string.Empty, _updateUserExternalId = string.Empty, _statusReviewReason = string.Empty;
-
-        string _cooldownReason = string.Empty;
         /// <summary>
         /// Sample webhook payload, serialized once and never reassigned, because it only
         /// illustrates what the webhook endpoint receives.
         /// </summary>
         readonly string _belvaViaValidationStatusJsonResponseWebHook = new BelvaViaValidationStatusResponseWebHook().ToString();
 
-        string _userName = string.Empty;
         /// <summary>
         /// Holds the user data that comes back from the registration form example. The page lists
         /// its properties by reflecting over the getters declared on this type, so a new property

@@ -1,0 +1,11 @@
+using DalviVik.Resources;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+
+namespace DalviVik.Pages
+{
+    public partial class HashGeneratorCsharp
+    {
+        [Inject] IStringLocalizer<Resource> Localizer { get; set; }
+    }
+}
