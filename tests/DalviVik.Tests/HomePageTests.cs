@@ -54,6 +54,9 @@ public class HomePageTests
         await page.Locator("#bd-docs-nav a", new() { HasTextString = "Force Manual Review" }).ClickAsync();
         await Expect(page.Locator("#ForceManualReview")).ToBeInViewportAsync();
 
+        await page.Locator("#bd-toc a", new() { HasTextString = "Validation Details" }).ClickAsync();
+        await Expect(page.Locator("#ValidationDetails")).ToBeInViewportAsync();
+
         await page.Locator("#bd-docs-nav h6").ClickAsync();
         await Expect(page.Locator("#bd-docs-nav h6")).ToBeInViewportAsync();
 
