@@ -23,10 +23,10 @@ namespace DalviVik.Pages
         string _cooldownReason = string.Empty;
         string _userName = string.Empty;
 
+        private int _cooldownMinutes = 0;
         /// <summary>
         /// Each API call has its own loading flag, so one call's busy state never affects another's.
         /// </summary>
-        private int _cooldownMinutes = 0;
         private bool _isLoadingCallUpdateValidationStatusApi = false;
 
         private async Task CallUpdateValidationStatusApi()
