@@ -296,7 +296,7 @@ static X509Certificate2 MakeCertificate()
     var req = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
     var san = new SubjectAlternativeNameBuilder();
     san.AddIpAddress(IPAddress.Loopback);
-    foreach (var dns in new[] { "localhost" }) san.AddDnsName(dns);
+    san.AddDnsName("localhost");
     req.CertificateExtensions.Add(san.Build());
     req.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
     using var self = req.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
