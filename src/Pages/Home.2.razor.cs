@@ -92,10 +92,9 @@ namespace DalviVik.Pages
         {
             string value;
 
-            // Either field being numeric lets hashing proceed, but the value hashed is Model.Cpf
-            // whenever it is non-null, even if only _testDocument parsed. So a numeric test
-            // document with a non-numeric Cpf still hashes the Cpf text.
-            if (long.TryParse(_testDocument, out long tempResult) || long.TryParse(Model.Cpf, out tempResult))
+            // The value hashed is Model.Cpf whenever it is non-null, else _testDocument; it must be
+            // numeric.
+            if (long.TryParse(Model.Cpf ?? _testDocument, out long tempResult))
             {
                 value = Model.Cpf ?? _testDocument;
             }
@@ -166,20 +165,19 @@ namespace DalviVik.Pages
 
             var uri = new StringBuilder();
 
-            // Query values are appended without URL encoding, so spaces or '&' in name or email
-            // change the query. A null Cpf, FullName, Email or PhoneNumber throws on Trim.
+            // Query values are URL encoded; a field left empty in the form is sent empty.
             uri.Append("https://api.exato.digital/br/exato/identity-validation");
             uri.Append("?token=");
-            uri.Append(_exatoApiToken.Trim());
+            uri.Append(Uri.EscapeDataString(_exatoApiToken.Trim()));
             uri.Append("&cpf=");
-            uri.Append(Model.Cpf.Trim());
+            uri.Append(Uri.EscapeDataString(Model.Cpf?.Trim() ?? ""));
             uri.Append("&full_name=");
-            uri.Append(Model.FullName.Trim());
+            uri.Append(Uri.EscapeDataString(Model.FullName?.Trim() ?? ""));
             uri.Append("&email=");
-            uri.Append(Model.Email.Trim());
+            uri.Append(Uri.EscapeDataString(Model.Email?.Trim() ?? ""));
             uri.Append("&phone_number=");
             // Spaces inside the phone number are removed, not only the leading and trailing ones.
-            uri.Append(Model.PhoneNumber.Replace(" ", "").Trim());
+            uri.Append(Uri.EscapeDataString(Model.PhoneNumber?.Replace(" ", "").Trim() ?? ""));
             uri.Append("&format=json");
 
             var url = uri.ToString();
@@ -254,7 +252,8 @@ else w.exBelvaVia.init();
 
         private async Task CheckBelvaViaValidationStatus()
         {
-            if (string.IsNullOrEmpty(_hash))
+            // A failed hashing leaves its error text in _hash, which is no hash to poll with.
+            if (string.IsNullOrEmpty(_hash) || _hash.StartsWith("Erro"))
             {
                 _belvaViaValidationStatus = "Erro: Hash não gerada.";
 
@@ -306,6 +305,9 @@ else w.exBelvaVia.init();
                 _belvaViaValidationStatusJsonResponse = jsonParsed.ToString();
 
                 currentStatus = jsonParsed.Status;
+
+                // The page shows each reply while the poll goes on, not only when it ends.
+                StateHasChanged();
 
                 // The delay also runs after a terminal status arrives, so the method returns about
                 // 3 seconds after the final reply.

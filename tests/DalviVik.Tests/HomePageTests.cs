@@ -103,26 +103,50 @@ public class HomePageTests
         await SiteFixture.SetAsync(page, "#userPrivateKey", SiteFixture.PrivateKey);
         await SiteFixture.SetAsync(page, "#exatoApiToken", SiteFixture.ApiToken);
 
-        // The validation of this CPF reaches a final status through the page's own sections.
+        // The validation of this CPF waits until the page's own force-review section decides it.
         await SiteFixture.SetAsync(page, "#gerarUrlCpf", cpf);
         await page.ClickAsync("#gerarUrlButton");
         await Expect(page.Locator("#gerar-url-api-response .api-response")).ToContainTextAsync(SiteFixture.Hash(cpf));
-        await SiteFixture.SetAsync(page, "#forceCpf", cpf);
-        await page.ClickAsync("#forceManualReviewButton");
-        await Expect(page.Locator("#force-manual-review-response .api-response")).ToContainTextAsync("\"Success\": true");
 
         await SiteFixture.SetAsync(page, "#userFormCpf", cpf);
         await SiteFixture.SetAsync(page, "#userFormFullName", "Maria Silva");
         await SiteFixture.SetAsync(page, "#userFormEmail", "maria@example.com");
-        await SiteFixture.SetAsync(page, "#userFormPhoneNumber", "11 99999 0000");
+        await SiteFixture.SetAsync(page, "#userFormPhoneNumber", "+55 11 99999 0000");
         await page.ClickAsync("#userFormSubmit");
 
-        await Expect(page.Locator("#registrationStatus")).ToHaveTextAsync("REQUER_VALIDACAO_MANUAL");
-        await Expect(page.Locator("#identityValidationUrl")).ToContainTextAsync($"cpf={cpf}&full_name=Maria Silva&email=maria@example.com&phone_number=11999990000&format=json");
+        // While the poll waits, the page already shows the lookup and the pending status.
+        await Expect(page.Locator("#registrationStatus")).ToHaveTextAsync("AGUARDANDO_VALIDACAO");
+        await Expect(page.Locator("#identityValidationUrl")).ToContainTextAsync($"cpf={cpf}&full_name=Maria%20Silva&email=maria%40example.com&phone_number=%2B5511999990000&format=json");
         await Expect(page.Locator("#identityValidationResponse")).ToContainTextAsync("\"FullName\": \"Maria Silva\"");
+        await Expect(page.Locator(".spinner-border")).ToBeVisibleAsync();
+
+        await SiteFixture.SetAsync(page, "#forceCpf", cpf);
+        await page.ClickAsync("#forceManualReviewButton");
+        await Expect(page.Locator("#registrationStatus")).ToHaveTextAsync("REQUER_VALIDACAO_MANUAL");
         await Expect(page.Locator("#registrationStatusUrl")).ToContainTextAsync(SiteFixture.Hash(cpf));
-        await Expect(page.Locator(".bd-content")).ToContainTextAsync("PhoneNumber: 11 99999 0000");
-        Assert.Equal(0, await page.Locator(".spinner-border").CountAsync());
+        await Expect(page.Locator(".bd-content")).ToContainTextAsync("PhoneNumber: +55 11 99999 0000");
+        await Expect(page.Locator(".spinner-border")).ToHaveCountAsync(0);
+    }
+
+    [Fact]
+    public async Task RegistrationWithAFormattedCpfAndEmptyFieldsEndsWithTheHashError()
+    {
+        var errors = new List<string>();
+        var page = await _site.OpenAsync(errors);
+        await SiteFixture.SetAsync(page, "#publicKey", SiteFixture.PublicKey);
+        await SiteFixture.SetAsync(page, "#userPrivateKey", SiteFixture.PrivateKey);
+        await SiteFixture.SetAsync(page, "#exatoApiToken", SiteFixture.ApiToken);
+        // A numeric document left in the generator must not let the formatted CPF be hashed.
+        await SiteFixture.SetAsync(page, "#testDocument", "52998224725");
+
+        await SiteFixture.SetAsync(page, "#userFormCpf", "529.982.247-25");
+        await SiteFixture.SetAsync(page, "#userFormFullName", "Maria Silva");
+        await page.ClickAsync("#userFormSubmit");
+
+        await Expect(page.Locator("#registrationStatus")).ToHaveTextAsync("Erro: Hash não gerada.");
+        await Expect(page.Locator("#identityValidationUrl")).ToContainTextAsync("cpf=529.982.247-25&full_name=Maria%20Silva&email=&phone_number=&format=json");
+        await Expect(page.Locator(".spinner-border")).ToHaveCountAsync(0);
+        Assert.Empty(errors);
     }
 
     [Fact]
