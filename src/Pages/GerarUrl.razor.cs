@@ -26,18 +26,18 @@ namespace DalviVik.Pages
             var uri = new StringBuilder();
             uri.Append("https://api.exato.digital/belvavia/gerar-url.json");
             uri.Append("?identity_key_id=");
-            uri.Append(_publicKey.Trim());
+            uri.Append(Uri.EscapeDataString(_publicKey.Trim()));
 
             if (!string.IsNullOrEmpty(_cpf))
             {
                 uri.Append("&cpf=");
-                uri.Append(_cpf.Trim());
+                uri.Append(Uri.EscapeDataString(_cpf.Trim()));
             }
 
             if (!string.IsNullOrEmpty(_externalId))
             {
                 uri.Append("&external_id=");
-                uri.Append(_externalId.Trim());
+                uri.Append(Uri.EscapeDataString(_externalId.Trim()));
             }
 
             // Both flags are always sent, as lowercase "true" or "false".
@@ -50,7 +50,7 @@ namespace DalviVik.Pages
             if (!string.IsNullOrEmpty(_redirectUrl))
             {
                 uri.Append("&redirect_url=");
-                uri.Append(_redirectUrl.Trim());
+                uri.Append(Uri.EscapeDataString(_redirectUrl.Trim()));
             }
 
             var url = uri.ToString();

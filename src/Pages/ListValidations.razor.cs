@@ -33,12 +33,12 @@ namespace DalviVik.Pages
             var uri = new StringBuilder();
             uri.Append("https://api.exato.digital/belvavia/listar-validacao.json");
             uri.Append("?token=");
-            uri.Append(_apiToken.Trim());
+            uri.Append(Uri.EscapeDataString(_apiToken.Trim()));
 
             if (!string.IsNullOrEmpty(_filterId))
             {
                 uri.Append("&id=");
-                uri.Append(_filterId.Trim());
+                uri.Append(Uri.EscapeDataString(_filterId.Trim()));
             }
 
             if (from != null)
@@ -66,7 +66,7 @@ namespace DalviVik.Pages
             if (!string.IsNullOrEmpty(_filterCpf))
             {
                 uri.Append("&cpf=");
-                uri.Append(_filterCpf.Trim());
+                uri.Append(Uri.EscapeDataString(_filterCpf.Trim()));
             }
 
             // Status is always sent; its default of -1 is what goes out when no status is chosen.
@@ -76,7 +76,7 @@ namespace DalviVik.Pages
             if (!string.IsNullOrEmpty(_filterName))
             {
                 uri.Append("&name=");
-                uri.Append(_filterName.Trim());
+                uri.Append(Uri.EscapeDataString(_filterName.Trim()));
             }
 
             var url = uri.ToString();

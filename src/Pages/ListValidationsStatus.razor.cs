@@ -36,7 +36,7 @@ namespace DalviVik.Pages
 
             // obrigatorio
             uri.Append("?public_key_id=");
-            uri.Append(_publicKey.Trim());
+            uri.Append(Uri.EscapeDataString(_publicKey.Trim()));
 
             // opicional
             if (_listExternalIds.Count > 0)
@@ -46,7 +46,7 @@ namespace DalviVik.Pages
                 foreach (var externalId in _listExternalIds)
                 {
                     uri.Append("&list_external_id=");
-                    uri.Append(externalId.Trim());
+                    uri.Append(Uri.EscapeDataString(externalId.Trim()));
                 }
             }
 

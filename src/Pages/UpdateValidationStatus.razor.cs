@@ -33,7 +33,7 @@ namespace DalviVik.Pages
         {
             var uri = new StringBuilder();
             
-            uri.Append($"https://api.exato.digital/belvavia/verification/status/{_updateId.Trim()}");
+            uri.Append($"https://api.exato.digital/belvavia/verification/status/{Uri.EscapeDataString(_updateId.Trim())}");
 
             // The token travels in the JSON body, not the query. The update id is placed in the
             // URL path.
@@ -104,7 +104,7 @@ namespace DalviVik.Pages
 
         private async Task CallUpdateValidationStatusApiDeprecated()
         {
-            var uri = $"https://api.exato.digital/belvavia/atualizar-status-da-validacao?token={_apiToken.Trim()}";
+            var uri = $"https://api.exato.digital/belvavia/atualizar-status-da-validacao?token={Uri.EscapeDataString(_apiToken.Trim())}";
 
             _updateValidationStatusCompleteUriDeprecated = uri;
 

@@ -20,13 +20,13 @@ namespace DalviVik.Pages
             var uri = new StringBuilder();
             uri.Append("https://api.exato.digital/belvavia/consultar-detalhes-da-validacao.json");
             uri.Append("?token=");
-            uri.Append(_apiToken.Trim());
+            uri.Append(Uri.EscapeDataString(_apiToken.Trim()));
 
             uri.Append("&id=");
-            uri.Append(_filterId.Trim());
+            uri.Append(Uri.EscapeDataString(_filterId.Trim()));
 
             uri.Append("&organizationExternalId=");
-            uri.Append(_filterOrganizationExternalId.Trim());
+            uri.Append(Uri.EscapeDataString(_filterOrganizationExternalId.Trim()));
 
             // The try wraps only the request. A failure clears the loading flag and shows nothing
             // new, and the scroll still runs.

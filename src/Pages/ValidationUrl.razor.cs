@@ -26,7 +26,7 @@ namespace DalviVik.Pages
 
             var uri =
                 $"https://api.exato.digital/belvavia/validation-identity/status.json" +
-                $"?ex_belvavia_document_hmac_hash={_checkHash.Trim()}";
+                $"?ex_belvavia_document_hmac_hash={Uri.EscapeDataString(_checkHash.Trim())}";
 
             if (_checkSessionStartTimestamp != null)
             {
@@ -81,7 +81,7 @@ namespace DalviVik.Pages
 
             var uri =
                 $"https://api.exato.digital/belvavia/validation-identity/status.json" +
-                $"?id={_id.Trim()}";
+                $"?id={Uri.EscapeDataString(_id.Trim())}";
 
             _validationEntityStatusCompleteUrl = uri;
 
@@ -127,8 +127,8 @@ namespace DalviVik.Pages
             // obrigatorio
             var uri =
                 $"https://api.exato.digital/belvavia/validation-identity/status.json" +
-                $"?external_id={_checkExternalId.Trim()}" +
-                $"&public_key_id={_checkPublicKey.Trim()}";
+                $"?external_id={Uri.EscapeDataString(_checkExternalId.Trim())}" +
+                $"&public_key_id={Uri.EscapeDataString(_checkPublicKey.Trim())}";
 
             _validationEntityStatusCompleteUrl = uri;
 

@@ -58,16 +58,17 @@ public class ApiSectionsTests
     {
         var cpf = SiteFixture.NewCpf();
         var page = await OpenWithKeyAsync();
-        await SiteFixture.SetAsync(page, "#gerarUrlRedirectUrl", "https://partner.example/done");
+        await SiteFixture.SetAsync(page, "#gerarUrlRedirectUrl", "https://partner.example/done?step=2&lang=pt");
         await page.CheckAsync("#gerarUrlForceEnrollment");
 
         var id = await GenerateUrlAsync(page, cpf, "ext-gen");
 
         await Expect(page.Locator("#gerar-url-api-response .api-url")).ToContainTextAsync(
-            $"/belvavia/gerar-url.json?identity_key_id={SiteFixture.PublicKey}&cpf={cpf}&external_id=ext-gen&force_enrollment=true&onboarding=false&redirect_url=https://partner.example/done");
+            $"/belvavia/gerar-url.json?identity_key_id={SiteFixture.PublicKey}&cpf={cpf}&external_id=ext-gen&force_enrollment=true&onboarding=false&redirect_url=https%3A%2F%2Fpartner.example%2Fdone%3Fstep%3D2%26lang%3Dpt");
         var response = page.Locator("#gerar-url-api-response .api-response");
         await Expect(response).ToContainTextAsync("\"success\": true");
         await Expect(response).ToContainTextAsync($"\"cpf_number\": \"{cpf}\"");
+        await Expect(response).ToContainTextAsync("\"redirect_url\": \"https://partner.example/done?step=2&lang=pt\"");
         await Expect(response).ToContainTextAsync($"\"document_hmac_hash\": \"{SiteFixture.Hash(cpf)}\"");
         await AssertStatusByIdAsync(page, id, "AGUARDANDO_VALIDACAO");
     }
