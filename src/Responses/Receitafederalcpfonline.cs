@@ -22,7 +22,7 @@ namespace DalviVik.Responses
         /// <summary>
         /// Its properties use the upstream source's own field names.
         /// </summary>
-        public Result1 Result { get; set; }
+        public ReceitaFederalCpfOnlineResult Result { get; set; }
         public override string ToString()
         {
             return JsonSerializer.Serialize(this, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });

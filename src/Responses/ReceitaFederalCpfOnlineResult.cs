@@ -6,7 +6,7 @@ namespace DalviVik.Responses
     /// <summary>
     /// Upstream payload carried inside the envelope's Result.
     /// </summary>
-    public class Result1
+    public class ReceitaFederalCpfOnlineResult
     {
         /// <summary>
         /// Holds the payload's __type value. System.Text.Json maps it by the property name as
