@@ -63,11 +63,11 @@ namespace DalviVik.Pages
                         Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                     };
 
-                    var formmatedJson = JsonSerializer.Serialize(
+                    var formattedJson = JsonSerializer.Serialize(
                         JsonDocument.Parse(data),
                         jsonOptions);
 
-                    _documentForceStatusResponse = formmatedJson;
+                    _documentForceStatusResponse = formattedJson;
                 }
                 else
                 {

@@ -73,11 +73,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(data),
                     jsonOptions);
 
-                _gerarUrlApiResponse = formmatedJson;
+                _gerarUrlApiResponse = formattedJson;
             }
             else
             {

@@ -104,11 +104,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(data),
                     jsonOptions);
 
-                _listValidationsResponse = formmatedJson;
+                _listValidationsResponse = formattedJson;
             }
             else
             {

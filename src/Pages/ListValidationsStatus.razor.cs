@@ -75,11 +75,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(jsonResponse),
                     jsonOptions);
 
-                _listValidationsStatusResponse = formmatedJson;
+                _listValidationsStatusResponse = formattedJson;
             }
             else
             {

@@ -80,11 +80,11 @@ namespace DalviVik.Pages
                         Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                     };
 
-                    var formmatedJson = JsonSerializer.Serialize(
+                    var formattedJson = JsonSerializer.Serialize(
                         JsonDocument.Parse(data),
                         jsonOptions);
 
-                    _updateValidationStatusResponse = formmatedJson;
+                    _updateValidationStatusResponse = formattedJson;
                 }
                 else
                 {
@@ -142,11 +142,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(data),
                     jsonOptions);
 
-                _updateValidationStatusResponseDeprecated = formmatedJson;
+                _updateValidationStatusResponseDeprecated = formattedJson;
             }
             else
             {

@@ -41,9 +41,9 @@ namespace DalviVik.Pages
 
                 var response = await client.GetAsync(url);
                 var jsonResponse = await response.Content.ReadAsStringAsync();
-                var jsonPased = JsonSerializer.Deserialize<ValidationDetailsResponse>(jsonResponse);
+                var jsonParsed = JsonSerializer.Deserialize<ValidationDetailsResponse>(jsonResponse);
 
-                if (jsonPased == null)
+                if (jsonParsed == null)
                 {
                     _validationDetailsResponse = "Erro";
 
@@ -52,7 +52,7 @@ namespace DalviVik.Pages
                     return;
                 }
 
-                if (jsonPased != null && jsonPased.Success == false)
+                if (jsonParsed != null && jsonParsed.Success == false)
                 {
                     var jsonOptions = new JsonSerializerOptions
                     {
@@ -60,21 +60,21 @@ namespace DalviVik.Pages
                         Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                     };
 
-                    var formmatedJson = JsonSerializer.Serialize(
+                    var formattedJson = JsonSerializer.Serialize(
                         JsonDocument.Parse(jsonResponse),
                         jsonOptions);
 
-                    _validationDetailsResponse = formmatedJson;
+                    _validationDetailsResponse = formattedJson;
                 }
                 else
                 {
                     // Only the facial capture fields are masked here. The Validacao property is
                     // dereferenced without a null check.
-                    jsonPased.Validacao.captura_facial_facemap = "informação ocultada";
-                    jsonPased.Validacao.captura_facial_image = "informação ocultada";
-                    jsonPased.Validacao.captura_facial_return_json = "informação ocultada";
+                    jsonParsed.Validacao.captura_facial_facemap = "informação ocultada";
+                    jsonParsed.Validacao.captura_facial_image = "informação ocultada";
+                    jsonParsed.Validacao.captura_facial_return_json = "informação ocultada";
 
-                    _validationDetailsResponse = jsonPased.ToString();
+                    _validationDetailsResponse = jsonParsed.ToString();
                 }
             }
             catch

@@ -59,11 +59,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(jsonResponse),
                     jsonOptions);
 
-                _validationEntityStatusResponse = formmatedJson;
+                _validationEntityStatusResponse = formattedJson;
             }
             else
             {
@@ -104,11 +104,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(jsonResponse),
                     jsonOptions);
 
-                _validationEntityStatusResponse = formmatedJson;
+                _validationEntityStatusResponse = formattedJson;
             }
             else
             {
@@ -151,11 +151,11 @@ namespace DalviVik.Pages
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
 
-                var formmatedJson = JsonSerializer.Serialize(
+                var formattedJson = JsonSerializer.Serialize(
                     JsonDocument.Parse(jsonResponse),
                     jsonOptions);
 
-                _validationEntityStatusResponse = formmatedJson;
+                _validationEntityStatusResponse = formattedJson;
             }
             else
             {
