@@ -74,7 +74,7 @@ namespace DalviVik.Pages
                     _documentForceStatusResponse = parsedResponse.ToString();
                 }
             }
-            catch (Exception e)
+            catch
             {
             }
             finally

@@ -94,7 +94,7 @@ namespace DalviVik.Pages
 
             // The value hashed is Model.Cpf whenever it is non-null, else _testDocument; it must be
             // numeric.
-            if (long.TryParse(Model.Cpf ?? _testDocument, out long tempResult))
+            if (long.TryParse(Model.Cpf ?? _testDocument, out _))
             {
                 value = Model.Cpf ?? _testDocument;
             }
@@ -133,19 +133,13 @@ namespace DalviVik.Pages
                 ActualVisibleContent = sectionId;
             }
 
-            var includingTheSnippetInHtml = Localizer
-                ["Including the Snippet in HTML"];
             // MarkupString renders the localized text as raw HTML, so these resource entries may
             // contain markup.
-            _includingTheSnippetInHtml = new MarkupString(includingTheSnippetInHtml);
+            _includingTheSnippetInHtml = new MarkupString(Localizer["Including the Snippet in HTML"]);
 
-            var generatingTheHash = Localizer
-                ["Generating the Hash"];
-            _generatingTheHash = new MarkupString(generatingTheHash);
+            _generatingTheHash = new MarkupString(Localizer["Generating the Hash"]);
 
-            var exampleOfUserRegistrationForm = Localizer
-                ["Example of User Registration Form"];
-            _exampleOfUserRegistrationForm = new MarkupString(exampleOfUserRegistrationForm);
+            _exampleOfUserRegistrationForm = new MarkupString(Localizer["Example of User Registration Form"]);
 
             // Model may already be bound from a form post through SupplyParameterFromForm; only
             // create it when absent.

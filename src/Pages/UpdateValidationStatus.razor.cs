@@ -91,7 +91,7 @@ namespace DalviVik.Pages
                     _updateValidationStatusResponse = parsedResponse.ToString();
                 }
             }
-            catch (Exception e)
+            catch
             {
             }
             finally
