@@ -46,12 +46,12 @@ public partial class Home : ComponentBase
     /// </summary>
     private string LastCheckHash => string.IsNullOrEmpty(_hash) ? null : _hash;
 
-    private void LoadFirstFunctionalityC()
+    private void ShowCSharpCode()
     {
         _codeLanguage = CodeLanguage.C;
     }
 
-    private void LoadFirstFunctionalityJs()
+    private void ShowJavaScriptCode()
     {
         _codeLanguage = CodeLanguage.Js;
     }
